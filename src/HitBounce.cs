@@ -1,0 +1,37 @@
+using UnityEngine;
+
+/// <summary>
+/// A bumper that knocks players away and briefly hands their movement over to physics.
+/// </summary>
+public class HitBounce : MonoBehaviour
+{
+    public float bounceForce;
+    GameObject tempHittedObj;
+
+    private void OnCollisionEnter(Collision collision)
+    {
+        if (gameObject.CompareTag("BouncedObj"))
+        {
+            GDK_SFXController.Instance.PlaySingleSFX(SoundType.Hit);
+            // Expects the colliding object to have at least 5 children, with child 4 tagged
+            // Player.
+            if (collision.transform.GetChild(4).gameObject.CompareTag("Player"))
+            {tempHittedObj = collision.gameObject;
+                if (tempHittedObj.gameObject.GetComponent<MovementController>())
+                {
+                    tempHittedObj.gameObject.GetComponent<MovementController>().autoRunFlag = true;
+                    // Physics takes over, and the trigger gives control back after the component's
+                    // own delay.
+                    tempHittedObj.gameObject.GetComponent<MovementController>().turnOffHitEffectTriiger();
+                }else
+                {
+                    tempHittedObj.gameObject.GetComponent<AIController>().autoRunFlag = true;
+                    tempHittedObj.gameObject.GetComponent<AIController>().turnOffHitEffectTriiger();
+                }
+                // A plain force (not an impulse) of bounceForce on every axis, so it always points
+                // up and along +X/+Z.
+                tempHittedObj.gameObject.GetComponent<Rigidbody>().AddForce(new Vector3(bounceForce, bounceForce, bounceForce));
+            }
+        }
+    }
+}
