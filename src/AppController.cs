@@ -55,8 +55,6 @@ public class AppController : MonoBehaviour
         CounterFinishedFlag = false;
         GDK_SFXController.Instance.PauseMusicLoop();
         GDK_SFXController.Instance.PlayMusicLoop(SoundType.GamePlayMusic);
-        // Cleared on scene start, so the menu reloads the name from prefs.
-        PlayerName = null;
         if (isGameOnline)
         {
             OnlineGameManager.SetActive(true);

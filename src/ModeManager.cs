@@ -186,7 +186,7 @@ public class ModeManager : MonoBehaviourPunCallbacks
             if (!_roomprops.ContainsKey("StartTime"))
                 _roomprops.Add("StartTime", timetostart);
             else
-                _roomprops["StartKey"] = timetostart;
+                _roomprops["StartTime"] = timetostart;
 
             PhotonNetwork.CurrentRoom.SetCustomProperties(_roomprops);
         }
@@ -226,12 +226,11 @@ public class ModeManager : MonoBehaviourPunCallbacks
                     }
                     else
                     {
-                        // The poll stops once two or more are in, but the level only loads when
-                        // the room is full.
-                        CancelInvoke();
-
+                        // With two or more in, the poll goes on until the room is full; then it
+                        // stops and the level loads.
                         if (PhotonNetwork.CurrentRoom.PlayerCount == numberOfPlayers)
                         {
+                            CancelInvoke();
                             // The room is hidden and closed first so no one joins during the scene
                             // change.
                             PhotonNetwork.CurrentRoom.IsVisible = false;

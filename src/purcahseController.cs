@@ -149,11 +149,19 @@ public class purcahseController : MonoBehaviour
         else
         {
             // if already owned so use it
-            AppController.avatarId = itemId;
-            // An owned item selected again is equipped without charging coins.
-            GameObject child = selectedItem.transform.parent.parent.GetChild(PrefsManager.GetLastUsedPlayer()).gameObject;
-            child.transform.GetChild(1).GetChild(0).gameObject.transform.GetComponent<Text>().text = "Not Used";
-            PrefsManager.SetlastUsedPlayer(itemId);
+            // An owned item selected again is equipped by its type without charging coins.
+            if (itemType == "Avatar")
+            {
+                AppController.avatarId = itemId;
+                GameObject child = selectedItem.transform.parent.parent.GetChild(PrefsManager.GetLastUsedPlayer()).gameObject;
+                child.transform.GetChild(1).GetChild(0).gameObject.transform.GetComponent<Text>().text = "Not Used";
+                PrefsManager.SetlastUsedPlayer(itemId);
+            }
+            else
+            {
+                PrefsManager.SetlastUsedBallTexture(itemId);
+                AppController.ballId = itemId;
+            }
             selectedItem.transform.GetChild(0).gameObject.transform.GetComponent<Text>().text = "Used";
             PrefsManager.SetPurchasedStatus();
 
@@ -163,7 +171,15 @@ public class purcahseController : MonoBehaviour
 
     void setPreGameStatus()
     {
-        
+        // Only the current page of each store shows; the paging buttons hide it and show the next.
+        foreach (Transform child in PlayerStore.transform)
+        {
+            child.gameObject.SetActive(child.GetSiblingIndex() == PlayerId);
+        }
+        foreach (Transform child in BallStore.transform)
+        {
+            child.gameObject.SetActive(child.GetSiblingIndex() == roadId);
+        }
     }
 
     public void nextPlayerBtn()
