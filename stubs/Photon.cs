@@ -131,6 +131,7 @@ namespace Photon.Pun
 
         public static bool ConnectUsingSettings()
         {
+            if (IsConnected) return false;
             IsConnected = true;
             LocalPlayer = new Player { NickName = NickName };
             Callback(c => c.OnConnectedToMaster());

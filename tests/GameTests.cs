@@ -223,7 +223,7 @@ public class GameTests : IDisposable
         Assert.False(player);
     }
 
-    void BuyCoins(int coins)
+    void OpenShopWithCoins(int coins)
     {
         PlayerPrefs.SetInt(SaveData.CoinsKey, coins);
         Launch();
@@ -233,7 +233,7 @@ public class GameTests : IDisposable
     [Fact]
     public void ShopBuysWithEnoughCoinsAndRefusesWithTooFew()
     {
-        BuyCoins(120);
+        OpenShopWithCoins(120);
         Assert.Equal("120", TextOf("Coins"));
         Run("click NextAvatar", "click BuyAvatar1");
         Assert.Equal(70, Coins);
@@ -251,7 +251,7 @@ public class GameTests : IDisposable
     [Fact]
     public void OwnedBallIsEquippedFreeAndLeavesTheAvatar()
     {
-        BuyCoins(100);
+        OpenShopWithCoins(100);
         Run("click NextAvatar", "click BuyAvatar1", "click BallTab", "click NextBall", "click BuyBall1");
         Assert.Equal(1, AppController.ballId);
         Run("click PrevBall", "click BuyBall0");
@@ -284,7 +284,7 @@ public class GameTests : IDisposable
     [Fact]
     public void BoughtEquipmentIsSpawnedInTheNextMatch()
     {
-        BuyCoins(150);
+        OpenShopWithCoins(150);
         Run("click NextAvatar", "click BuyAvatar1", "click BallTab", "click PrevBall", "click BuyBall2");
         Launch();
         Run("click PlayWithAI");
