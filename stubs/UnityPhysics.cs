@@ -60,10 +60,11 @@ namespace UnityEngine
             var nowTriggers = new Dictionary<(GameObject, GameObject), (Collider, Collider)>();
             var nowSolids = new HashSet<(GameObject, GameObject)>();
             var shapes = active.Select(o => o.components.OfType<Collider>().Where(c => c.enabled).ToList()).ToList();
+            var moving = active.Select(o => (bool)o.GetComponent<Rigidbody>()).ToList();
             for (int i = 0; i < active.Count; i++)
                 for (int j = i + 1; j < active.Count; j++)
                 {
-                    if (!active[i].GetComponent<Rigidbody>() && !active[j].GetComponent<Rigidbody>()) continue;
+                    if (!moving[i] && !moving[j]) continue;
                     foreach (var a in shapes[i])
                         foreach (var b in shapes[j].Where(b => Overlap(a, b)))
                             if (a.isTrigger || b.isTrigger) nowTriggers.TryAdd((active[i], active[j]), (a, b));
