@@ -58,6 +58,15 @@ public class AIController : MonoBehaviour
                 }
 
             }
+            else
+            {
+                // The target fell off, so another sibling other than itself is chosen.
+                target = gameObject.transform.parent.GetChild(Random.Range(0, gameObject.transform.parent.childCount)).gameObject;
+                while (gameObject.transform.GetSiblingIndex() == target.transform.GetSiblingIndex())
+                {
+                    target = target.transform.parent.GetChild(Random.Range(0, target.transform.parent.childCount)).gameObject;
+                }
+            }
         }
     }
 
@@ -102,24 +111,24 @@ public class AIController : MonoBehaviour
                 // than itself.
                 while (obj.gameObject.transform.GetSiblingIndex() == gameObject.transform.GetSiblingIndex())
                 {
-                    obj = obj.transform.GetChild(Random.Range(0, obj.transform.parent.childCount)).gameObject;
+                    obj = obj.transform.parent.GetChild(Random.Range(0, obj.transform.parent.childCount)).gameObject;
                 }
                 target = obj.gameObject;
 
                 if (collision.gameObject.name == "Player")
                 {
                     collision.gameObject.GetComponent<MovementController>().hittedObject = gameObject;
-                    // The hit credit expires after 10 seconds, so a later fall does not count for
-                    // this player.
+                    // The hit credit expires 10 seconds after this AI's latest hit, so a later fall
+                    // does not count for this player.
+                    CancelInvoke("ClearHittedObj");
                     Invoke("ClearHittedObj", 10f);
                 }
 
                 Vector3 dir = collision.transform.position - gameObject.transform.position;
-                // This local 0.5 hides the 800 field; the impulse is always a fixed (0.5, 0, 0.5),
-                // whatever the direction.
+                // This local 0.5 hides the 800 field; the two bodies are pushed apart along dir.
                 float ballBounedForce = 0.5f;
-                collision.transform.GetComponent<Rigidbody>().AddForce(ballBounedForce, 0, ballBounedForce, ForceMode.Impulse);
-                gameObject.transform.GetComponent<Rigidbody>().AddForce(ballBounedForce, 0, ballBounedForce, ForceMode.Impulse);
+                collision.transform.GetComponent<Rigidbody>().AddForce(dir.normalized * ballBounedForce, ForceMode.Impulse);
+                gameObject.transform.GetComponent<Rigidbody>().AddForce(-dir.normalized * ballBounedForce, ForceMode.Impulse);
 
                     // The other body is either the human player or another AI; both get
                     // autoRunFlag set so physics takes over.
@@ -142,7 +151,9 @@ public class AIController : MonoBehaviour
 
     void ClearHittedObj()
     {
-        playerObj.hittedObject = null;
+        // A newer hit by another AI keeps its own 10 seconds.
+        if (playerObj.hittedObject == gameObject)
+            playerObj.hittedObject = null;
     }
 
     void turnOffHitEffect()

@@ -28,9 +28,9 @@ public class HitBounce : MonoBehaviour
                     tempHittedObj.gameObject.GetComponent<AIController>().autoRunFlag = true;
                     tempHittedObj.gameObject.GetComponent<AIController>().turnOffHitEffectTriiger();
                 }
-                // A plain force (not an impulse) of bounceForce on every axis, so it always points
-                // up and along +X/+Z.
-                tempHittedObj.gameObject.GetComponent<Rigidbody>().AddForce(new Vector3(bounceForce, bounceForce, bounceForce));
+                // A plain force (not an impulse) of bounceForce up and away from the bumper.
+                Vector3 dir = (collision.transform.position - transform.position).normalized;
+                tempHittedObj.gameObject.GetComponent<Rigidbody>().AddForce(new Vector3(dir.x * bounceForce, bounceForce, dir.z * bounceForce));
             }
         }
     }

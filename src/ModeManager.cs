@@ -247,8 +247,7 @@ public class ModeManager : MonoBehaviourPunCallbacks
 
             if (!changelevel)
             {
-                // The "/4" shown is fixed and does not follow numberOfPlayers.
-                _TimeText.text = "WAITING FOR PLAYERS... \nPLAYERS JOINED: " + PhotonNetwork.CurrentRoom.PlayerCount.ToString() + "/4";
+                _TimeText.text = "WAITING FOR PLAYERS... \nPLAYERS JOINED: " + PhotonNetwork.CurrentRoom.PlayerCount.ToString() + "/" + numberOfPlayers;
             }
             else
             {

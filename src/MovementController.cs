@@ -122,8 +122,9 @@ public class MovementController : MonoBehaviour, IPunObservable
                             if (hittedObject != null)
                             {
                                 PhotonView photonViewOwner = PhotonView.Get(this);
-                                // Sent before leaving the room, or the RPC could not go out.
-                                photonViewOwner.RPC("IncreaseKillerScore", RpcTarget.All);
+                                // Sent before leaving the room, or the RPC could not go out; it
+                                // carries the hitter's owner, which only this client knows.
+                                photonViewOwner.RPC("IncreaseKillerScore", RpcTarget.All, hittedObject.GetComponent<PhotonView>().Owner.UserId);
 
                             }
                             PhotonNetwork.LeaveRoom(true);
@@ -156,7 +157,8 @@ public class MovementController : MonoBehaviour, IPunObservable
             {
                 other.transform.GetChild(1).GetComponent<ParticleSystem>().Play();
                 hittedObject = other.gameObject;
-                // The hitter is only remembered for 10 s for kill credit.
+                // The latest hitter is only remembered for 10 s for kill credit.
+                CancelInvoke("ClearHitBy");
                 Invoke("ClearHitBy", 10f);
                 if (AppController.ViberationFlag)
                 {
@@ -254,10 +256,10 @@ public class MovementController : MonoBehaviour, IPunObservable
     }
 
     [PunRPC]
-    void IncreaseKillerScore()
+    void IncreaseKillerScore(string killerUserId)
     {
         // Gives the score only on the client whose object was the last hitter of the dying player.
-        if(photonView.Owner.UserId == hittedObject.GetComponent<PhotonView>().Owner.UserId)
+        if(PhotonNetwork.LocalPlayer.UserId == killerUserId)
         {
             appController.KnockOutScoreUpdate();
         }

@@ -30,16 +30,15 @@ public class OnlineGameManager : MonoBehaviourPunCallbacks
     public PlayerSpwanner LocalPlayer;
 
     /// <summary>
-    /// Online spawn slot is chosen from the player count minus one; the lists must hold as many
-    /// entries as the room allows players.
+    /// Online spawn slot is this client's place in the room's player list; the lists must hold as
+    /// many entries as the room allows players.
     /// </summary>
     void Start()
     {
         if (AppController.isGameOnline)
         {
-            // CountOfPlayers counts players across the whole server, so with one player it gives
-            // slot 0.
-            int no = PhotonNetwork.CountOfPlayers - 1;
+            // Each client in the room takes its own slot, in the order the players joined.
+            int no = System.Array.IndexOf(PhotonNetwork.PlayerList, PhotonNetwork.LocalPlayer);
             PlayerSpwanner.NewInstance(ref LocalPlayer, PlayerPrefab, playerPositions[no], playerRotation[no], playerParent, AvatarList[AppController.avatarId],BallList[AppController.ballId]);
         }
     }

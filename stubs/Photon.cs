@@ -120,8 +120,8 @@ namespace Photon.Pun
         public static Room CurrentRoom { get; private set; }
         /// <summary>The first player in the room is its master.</summary>
         public static bool IsMasterClient => CurrentRoom != null && CurrentRoom.players[0] == LocalPlayer;
-        /// <summary>Players on the server: those in rooms and this client when it is in none.</summary>
-        public static int CountOfPlayers => rooms.Sum(r => r.PlayerCount) + (IsConnected && CurrentRoom == null ? 1 : 0);
+        /// <summary>The players in the current room, in the order they joined.</summary>
+        public static Player[] PlayerList => CurrentRoom.players.ToArray();
 
         static void Callback(Action<MonoBehaviourPunCallbacks> call)
             => Engine.networkMessages.Enqueue(() =>

@@ -16,7 +16,6 @@ namespace UnityEngine
 
         /// <summary>An impulse adds force / mass to the velocity; a plain force that times 0.02 s.</summary>
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force) => velocity = velocity + force / mass * (mode == ForceMode.Impulse ? 1 : 0.02f);
-        public void AddForce(float x, float y, float z, ForceMode mode = ForceMode.Force) => AddForce(new Vector3(x, y, z), mode);
     }
 
     public class Collider : Component

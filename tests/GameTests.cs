@@ -109,6 +109,9 @@ public class GameTests : IDisposable
         StartOfflineMatch();
         Place("AI 1", 8.6f, 0);
         Place("AI 2", 8.6f, 3);
+        var left = Find("AI 3").transform.position;
+        Run("wait 0.5");
+        Assert.NotEqual(left, Find("AI 3").transform.position);
         Assert.Null(Find("WinPanel"));
         Place("AI 3", 8.6f, -3);
         game.Wait(GameHost.FrameTime);
@@ -118,15 +121,26 @@ public class GameTests : IDisposable
     }
 
     [Fact]
-    public void KnockOutCountsOnlyForTheAIThatLastHitThePlayer()
+    public void KnockOutCountsOnlyForTheAIThatLastHitThePlayerWithinTenSeconds()
     {
         StartOfflineMatch();
-        var player = Find("Player").transform.position;
-        Place("AI 1", player.x + 0.9f, player.z);
-        Assert.Equal(Find("AI 1"), Find("Player").GetComponent<MovementController>().hittedObject);
-        Place("AI 2", 8.6f, 0);
+        var player = Find("Player").GetComponent<MovementController>();
+        player.speed = 0;
+        foreach (var ai in UnityEngine.Object.FindObjectsOfType<AIController>()) ai.enabled = false;
+        Place("Player", 0, 3);
+
+        Place("AI 1", -0.9f, 3);
+        Assert.Equal(Find("AI 1"), player.hittedObject);
+        Assert.True(Find("AI 1").GetComponent<Rigidbody>().velocity.x < 0);
+        Place("AI 3", 8.6f, 0);
         Assert.Equal("0", TextOf("Score"));
+
+        Run("wait 5");
+        Place("AI 2", player.transform.position.x - 0.9f, 3);
+        Run("wait 5.1");
         Place("AI 1", -8.6f, 0);
+        Assert.Equal("0", TextOf("Score"));
+        Place("AI 2", -8.6f, 3);
         Assert.Equal("10", TextOf("Score"));
     }
 
@@ -147,9 +161,10 @@ public class GameTests : IDisposable
         StartOfflineMatch();
         var movement = Find("Player").GetComponent<MovementController>();
         var body = movement.GetComponent<Rigidbody>();
-        Place("Player", -4, -2.9f);
+        Place("Player", -4.9f, -2);
         Assert.True(movement.autoRunFlag);
         Assert.Equal(2, body.velocity.y, 3);
+        Assert.True(body.velocity.x < 0);
         Run("wait 0.6");
         Assert.False(movement.autoRunFlag);
         Assert.Equal(0, body.velocity.y);
@@ -210,6 +225,7 @@ public class GameTests : IDisposable
         StartOnlineMatch();
         var id = PhotonNetwork.LocalPlayer.UserId;
         var player = Find(id);
+        Assert.Equal(new Vector3(0, 0, -5), player.transform.position);
         Assert.Equal("Ann", player.transform.GetChild(2).GetComponent<TextMesh>().text);
         Assert.Equal(player.transform, CameraFollow.target);
         Assert.Equal("Avatar0(Clone)", player.transform.GetChild(4).name);
