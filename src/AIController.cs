@@ -34,7 +34,7 @@ public class AIController : MonoBehaviour
         speed = 2;
         // Cached so a knock-out can be credited to the player only when this AI was the last one
         // the player touched.
-        playerObj = GameObject.Find("Player").gameObject.GetComponent<MovementController>();
+        playerObj = GameObject.Find("Player").GetComponent<MovementController>();
     }
 
     // Update is called once per frame
@@ -109,11 +109,11 @@ public class AIController : MonoBehaviour
                 GameObject obj = collision.gameObject;
                 // Compares the hit object's sibling index with this one to pick a new target other
                 // than itself.
-                while (obj.gameObject.transform.GetSiblingIndex() == gameObject.transform.GetSiblingIndex())
+                while (obj.transform.GetSiblingIndex() == gameObject.transform.GetSiblingIndex())
                 {
                     obj = obj.transform.parent.GetChild(Random.Range(0, obj.transform.parent.childCount)).gameObject;
                 }
-                target = obj.gameObject;
+                target = obj;
 
                 if (collision.gameObject.name == "Player")
                 {
@@ -140,7 +140,7 @@ public class AIController : MonoBehaviour
                 {
                     collision.transform.GetComponent<AIController>().autoRunFlag = true;
                 }
-                gameObject.transform.GetComponent<AIController>().autoRunFlag = true;
+                autoRunFlag = true;
                 // Scripted movement comes back 0.2 s after the bump.
                 Invoke("turnOffHitEffect", 0.2f);
 

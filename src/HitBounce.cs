@@ -17,20 +17,20 @@ public class HitBounce : MonoBehaviour
             // Player.
             if (collision.transform.GetChild(4).gameObject.CompareTag("Player"))
             {tempHittedObj = collision.gameObject;
-                if (tempHittedObj.gameObject.GetComponent<MovementController>())
+                if (tempHittedObj.GetComponent<MovementController>())
                 {
-                    tempHittedObj.gameObject.GetComponent<MovementController>().autoRunFlag = true;
+                    tempHittedObj.GetComponent<MovementController>().autoRunFlag = true;
                     // Physics takes over, and the trigger gives control back after the component's
                     // own delay.
-                    tempHittedObj.gameObject.GetComponent<MovementController>().turnOffHitEffectTriiger();
+                    tempHittedObj.GetComponent<MovementController>().turnOffHitEffectTriiger();
                 }else
                 {
-                    tempHittedObj.gameObject.GetComponent<AIController>().autoRunFlag = true;
-                    tempHittedObj.gameObject.GetComponent<AIController>().turnOffHitEffectTriiger();
+                    tempHittedObj.GetComponent<AIController>().autoRunFlag = true;
+                    tempHittedObj.GetComponent<AIController>().turnOffHitEffectTriiger();
                 }
                 // A plain force (not an impulse) of bounceForce up and away from the bumper.
                 Vector3 dir = (collision.transform.position - transform.position).normalized;
-                tempHittedObj.gameObject.GetComponent<Rigidbody>().AddForce(new Vector3(dir.x * bounceForce, bounceForce, dir.z * bounceForce));
+                tempHittedObj.GetComponent<Rigidbody>().AddForce(new Vector3(dir.x * bounceForce, bounceForce, dir.z * bounceForce));
             }
         }
     }

@@ -36,7 +36,7 @@ public class MovementController : MonoBehaviour, IPunObservable
     // Use this for initialization
     void Awake()
     {
-        tempObjParent = GameObject.Find("PlayersParent").gameObject;
+        tempObjParent = GameObject.Find("PlayersParent");
         // Parented under PlayersParent so child counts give the players alive and joined.
         gameObject.transform.parent = tempObjParent.transform;
     }

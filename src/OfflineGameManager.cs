@@ -49,7 +49,7 @@ public class OfflineGameManager : MonoBehaviour
         // Touch steering is rotated by the player's starting rotation so that a drag is read
         // relative to the spawn facing.
         GameObject.Find("TouchController").GetComponent<TouchController>().SetPlayer(player.GetComponent<MovementController>(), player.transform.localRotation);
-        CameraFollow.target = player.gameObject.transform;
+        CameraFollow.target = player.transform;
 
         // instantiate avatar
         GameObject avatar = Instantiate(AvatarList[AppController.avatarId]);
@@ -64,7 +64,7 @@ public class OfflineGameManager : MonoBehaviour
         
         // Child index 2 of the player prefab must be the name label with a TextMesh; the avatar
         // and ball are added after it, so the index stays fixed.
-        player.transform.GetChild(2).transform.GetComponent<TextMesh>().text = AppController.PlayerName;
+        player.transform.GetChild(2).GetComponent<TextMesh>().text = AppController.PlayerName;
         no++;
     }
 
@@ -85,7 +85,7 @@ public class OfflineGameManager : MonoBehaviour
         AIPlayer.name = "AI " + no;
         // Random.Range with int bounds excludes the upper bound, so any name in nameList can be
         // picked; an empty nameList throws.
-        AIPlayer.transform.GetChild(2).transform.GetComponent<TextMesh>().text = nameList[Random.Range(0,nameList.Count)];
+        AIPlayer.transform.GetChild(2).GetComponent<TextMesh>().text = nameList[Random.Range(0,nameList.Count)];
 
         int randAvatarId = Random.Range(0, AvatarList.Count);
         // instantiate avatar

@@ -17,13 +17,13 @@ public class PopupController : MonoBehaviour
     {
         if (AppController.isGameOnline)
         {
-            transform.gameObject.transform.GetChild(1).gameObject.SetActive(true);
-            transform.gameObject.transform.GetChild(2).gameObject.SetActive(false);
+            transform.GetChild(1).gameObject.SetActive(true);
+            transform.GetChild(2).gameObject.SetActive(false);
         }
         else
         {
-            transform.gameObject.transform.GetChild(1).gameObject.SetActive(false);
-            transform.gameObject.transform.GetChild(2).gameObject.SetActive(true);
+            transform.GetChild(1).gameObject.SetActive(false);
+            transform.GetChild(2).gameObject.SetActive(true);
         }
     }
 }

@@ -118,7 +118,7 @@ public class purcahseController : MonoBehaviour
                 SaveData.Instance.Coins -= itemPrice;
                 GDK_SaveLoad.SaveProgress();
                 updateScore();
-                selectedItem.transform.GetChild(0).gameObject.transform.GetComponent<Text>().text = "Used";
+                selectedItem.transform.GetChild(0).GetComponent<Text>().text = "Used";
                 if(itemType == "Avatar")
                 {
 
@@ -128,7 +128,7 @@ public class purcahseController : MonoBehaviour
                     // id is used as a child index.
                     GameObject child = selectedItem.transform.parent.parent.GetChild(PrefsManager.GetLastUsedPlayer()).gameObject;
 
-                    child.transform.GetChild(1).GetChild(0).gameObject.transform.GetComponent<Text>().text = "Not Used";
+                    child.transform.GetChild(1).GetChild(0).GetComponent<Text>().text = "Not Used";
 
                     PrefsManager.SetlastUsedPlayer(itemId);
                     PrefsManager.SetPurchasedStatus();
@@ -154,7 +154,7 @@ public class purcahseController : MonoBehaviour
             {
                 AppController.avatarId = itemId;
                 GameObject child = selectedItem.transform.parent.parent.GetChild(PrefsManager.GetLastUsedPlayer()).gameObject;
-                child.transform.GetChild(1).GetChild(0).gameObject.transform.GetComponent<Text>().text = "Not Used";
+                child.transform.GetChild(1).GetChild(0).GetComponent<Text>().text = "Not Used";
                 PrefsManager.SetlastUsedPlayer(itemId);
             }
             else
@@ -162,7 +162,7 @@ public class purcahseController : MonoBehaviour
                 PrefsManager.SetlastUsedBallTexture(itemId);
                 AppController.ballId = itemId;
             }
-            selectedItem.transform.GetChild(0).gameObject.transform.GetComponent<Text>().text = "Used";
+            selectedItem.transform.GetChild(0).GetComponent<Text>().text = "Used";
             PrefsManager.SetPurchasedStatus();
 
         }
@@ -185,7 +185,7 @@ public class purcahseController : MonoBehaviour
     public void nextPlayerBtn()
     {
         GDK_SFXController.Instance.PlaySingleSFX(SoundType.ButtonPressed);
-        PlayerStore.transform.transform.GetChild(PlayerId).gameObject.SetActive(false);
+        PlayerStore.transform.GetChild(PlayerId).gameObject.SetActive(false);
 
         if (PlayerId < totalPlayer-1)
         {
@@ -197,14 +197,14 @@ public class purcahseController : MonoBehaviour
         }
 
 
-        PlayerStore.transform.transform.GetChild(PlayerId).gameObject.SetActive(true);
+        PlayerStore.transform.GetChild(PlayerId).gameObject.SetActive(true);
 
     }
 
     public void prePlayerBtn()
     {
         GDK_SFXController.Instance.PlaySingleSFX(SoundType.ButtonPressed);
-        PlayerStore.transform.transform.GetChild(PlayerId).gameObject.SetActive(false);
+        PlayerStore.transform.GetChild(PlayerId).gameObject.SetActive(false);
 
         // A PlayerId outside the valid range wraps to the last item instead of stepping back.
         if (PlayerId > 0 && PlayerId <= totalPlayer - 1)
@@ -216,7 +216,7 @@ public class purcahseController : MonoBehaviour
             PlayerId = totalPlayer-1;
         }
 
-        PlayerStore.transform.transform.GetChild(PlayerId).gameObject.SetActive(true);
+        PlayerStore.transform.GetChild(PlayerId).gameObject.SetActive(true);
 
     }
 
@@ -225,7 +225,7 @@ public class purcahseController : MonoBehaviour
     public void nextBallBtn()
     {
         GDK_SFXController.Instance.PlaySingleSFX(SoundType.ButtonPressed);
-        BallStore.transform.transform.GetChild(roadId).gameObject.SetActive(false);
+        BallStore.transform.GetChild(roadId).gameObject.SetActive(false);
 
         // Wraps to the first ball after the last one, e.g. with 4 balls index 3 goes to 0.
         if (roadId < totalBall- 1)
@@ -238,13 +238,13 @@ public class purcahseController : MonoBehaviour
         }
 
 
-        BallStore.transform.transform.GetChild(roadId).gameObject.SetActive(true);
+        BallStore.transform.GetChild(roadId).gameObject.SetActive(true);
     }
 
     public void preBallBtn()
     {
         GDK_SFXController.Instance.PlaySingleSFX(SoundType.ButtonPressed);
-        BallStore.transform.transform.GetChild(roadId).gameObject.SetActive(false);
+        BallStore.transform.GetChild(roadId).gameObject.SetActive(false);
 
         if (roadId > 0 && roadId <= totalBall - 1)
         {
@@ -255,7 +255,7 @@ public class purcahseController : MonoBehaviour
             roadId = totalBall - 1;
         }
 
-        BallStore.transform.transform.GetChild(roadId).gameObject.SetActive(true);
+        BallStore.transform.GetChild(roadId).gameObject.SetActive(true);
     }
 
     public void openPlayerShop()
@@ -269,7 +269,7 @@ public class purcahseController : MonoBehaviour
     public void openBallShop()
     {
         GDK_SFXController.Instance.PlaySingleSFX(SoundType.ButtonPressed);
-        GetComponent<purcahseController>().updateBallStatus();
+        updateBallStatus();
         BallStore.transform.parent.gameObject.SetActive(true);
         PlayerStore.transform.parent.gameObject.SetActive(false);
     }

@@ -45,9 +45,9 @@ namespace KnockBallMayhem
             var playerObject = player.gameObject;
 
             // The object is named after the owner's user id.
-            playerObject.name = playerObject.GetComponent<PhotonView>().Owner.UserId.ToString();
+            playerObject.name = playerObject.GetComponent<PhotonView>().Owner.UserId;
          
-            GameObject GameObject_player_part_Avatar = PhotonNetwork.Instantiate(Avatar.gameObject.name,new Vector3(-0.032f, -0.5459999f, 0.047f), Quaternion.identity);
+            GameObject GameObject_player_part_Avatar = PhotonNetwork.Instantiate(Avatar.name,new Vector3(-0.032f, -0.5459999f, 0.047f), Quaternion.identity);
             GameObject_player_part_Avatar.transform.SetParent(playerObject.transform);
             // Local offset is set again after parenting because SetParent keeps the world position
             // by default.
@@ -55,12 +55,12 @@ namespace KnockBallMayhem
 
 
             // instantiate ball
-            GameObject ball_player_part_Ball = PhotonNetwork.Instantiate(ball.gameObject.name,new Vector3(0f, -0.09f, 0), Quaternion.identity);
+            GameObject ball_player_part_Ball = PhotonNetwork.Instantiate(ball.name,new Vector3(0f, -0.09f, 0), Quaternion.identity);
             ball_player_part_Ball.transform.SetParent(playerObject.transform);
             ball_player_part_Ball.transform.localPosition = new Vector3(0f, -0.09f, 0);
 
 
-            playerObject.transform.GetChild(2).transform.GetComponent<TextMesh>().text = AppController.PlayerName;
+            playerObject.transform.GetChild(2).GetComponent<TextMesh>().text = AppController.PlayerName;
 
             playerObject.transform.localRotation = playerRotation;
         }
@@ -69,10 +69,10 @@ namespace KnockBallMayhem
         {
             // This component is removed on non-owned copies, so later owner checks run only on the
             // local player.
-            if (!photonViewObj.IsMine && GetComponent<PlayerSpwanner>() != null)
+            if (!photonViewObj.IsMine)
             {
                 Destroy(GetComponent<BoxCollider>());
-                Destroy(GetComponent<PlayerSpwanner>());
+                Destroy(this);
             }
             else
             {
