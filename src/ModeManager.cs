@@ -168,7 +168,6 @@ public class ModeManager : MonoBehaviourPunCallbacks
     {
         base.OnCreateRoomFailed(returnCode, message);
         Debug.Log(message);
-        base.OnCreateRoomFailed(returnCode, message);
         TriesToConnectToRoom = false;
     }
 

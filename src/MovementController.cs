@@ -196,9 +196,6 @@ public class MovementController : MonoBehaviour, IPunObservable
                     MMVibrationManager.Haptic(HapticTypes.LightImpact);
                 }
 
-                Vector3 dir = collision.transform.position - gameObject.transform.position;
-
-                dir = gameObject.transform.position - collision.transform.position;
                 if (collision.transform.GetComponent<MovementController>())
                 {
                     collision.transform.GetComponent<MovementController>().autoRunFlag = true;

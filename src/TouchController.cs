@@ -26,7 +26,7 @@ public class TouchController : MonoBehaviour, IBeginDragHandler, IDragHandler
         // Only the normalized direction is kept, so drag length and the dpi divisor do not affect
         // speed.
         Vector2 dir2D = ((data.position - initialPosition)/dpi).normalized;
-        Vector3 vec = new Vector3(dir2D.x, 0, dir2D.y); ;
+        Vector3 vec = new Vector3(dir2D.x, 0, dir2D.y);
         // Screen x and y map to world x and z, then get rotated by the player's spawn rotation.
         vec = rot * vec;
         player.RotateCharacter(vec);
