@@ -31,14 +31,14 @@ public class MovementController : MonoBehaviour, IPunObservable
     public float ballBounedForce;
 
     public float RotationSpeed;   // define the speed at which the player rotates
-    GameObject tempObjParent;
+    GameObject playersParent;
 
     // Use this for initialization
     void Awake()
     {
-        tempObjParent = GameObject.Find("PlayersParent");
+        playersParent = GameObject.Find("PlayersParent");
         // Parented under PlayersParent so child counts give the players alive and joined.
-        gameObject.transform.parent = tempObjParent.transform;
+        gameObject.transform.parent = playersParent.transform;
     }
     void Start()
     {
@@ -47,7 +47,7 @@ public class MovementController : MonoBehaviour, IPunObservable
         {
             photonView = GetComponent<PhotonView>();
             // The game is flagged as started once the spawned players match the room's MaxPlayers.
-            if (!AppController.isGameStarted && tempObjParent.transform.childCount == PhotonNetwork.CurrentRoom.MaxPlayers)
+            if (!AppController.isGameStarted && playersParent.transform.childCount == PhotonNetwork.CurrentRoom.MaxPlayers)
             {
                 AppController.isGameStarted = true;
             }

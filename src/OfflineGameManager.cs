@@ -87,15 +87,15 @@ public class OfflineGameManager : MonoBehaviour
         // picked; an empty nameList throws.
         AIPlayer.transform.GetChild(2).GetComponent<TextMesh>().text = nameList[Random.Range(0,nameList.Count)];
 
-        int randAvatarId = Random.Range(0, AvatarList.Count);
+        int randomId = Random.Range(0, AvatarList.Count);
         // instantiate avatar
-        GameObject avatar = Instantiate(AvatarList[randAvatarId]);
+        GameObject avatar = Instantiate(AvatarList[randomId]);
         avatar.transform.SetParent(AIPlayer.transform);
         avatar.transform.localPosition = new Vector3(0, -0.429f, 0);
 
         // instantiate ball
-        randAvatarId = Random.Range(0, BallList.Count);
-        GameObject ball = Instantiate(BallList[randAvatarId]);
+        randomId = Random.Range(0, BallList.Count);
+        GameObject ball = Instantiate(BallList[randomId]);
         ball.transform.SetParent(AIPlayer.transform);
         ball.transform.localPosition = new Vector3(0, 0, 0);
 

@@ -47,17 +47,17 @@ namespace KnockBallMayhem
             // The object is named after the owner's user id.
             playerObject.name = playerObject.GetComponent<PhotonView>().Owner.UserId;
          
-            GameObject GameObject_player_part_Avatar = PhotonNetwork.Instantiate(Avatar.name,new Vector3(-0.032f, -0.5459999f, 0.047f), Quaternion.identity);
-            GameObject_player_part_Avatar.transform.SetParent(playerObject.transform);
+            GameObject playerAvatar = PhotonNetwork.Instantiate(Avatar.name,new Vector3(-0.032f, -0.5459999f, 0.047f), Quaternion.identity);
+            playerAvatar.transform.SetParent(playerObject.transform);
             // Local offset is set again after parenting because SetParent keeps the world position
             // by default.
-            GameObject_player_part_Avatar.transform.localPosition = new Vector3(-0.032f, -0.5459999f, 0.047f);
+            playerAvatar.transform.localPosition = new Vector3(-0.032f, -0.5459999f, 0.047f);
 
 
             // instantiate ball
-            GameObject ball_player_part_Ball = PhotonNetwork.Instantiate(ball.name,new Vector3(0f, -0.09f, 0), Quaternion.identity);
-            ball_player_part_Ball.transform.SetParent(playerObject.transform);
-            ball_player_part_Ball.transform.localPosition = new Vector3(0f, -0.09f, 0);
+            GameObject playerBall = PhotonNetwork.Instantiate(ball.name,new Vector3(0f, -0.09f, 0), Quaternion.identity);
+            playerBall.transform.SetParent(playerObject.transform);
+            playerBall.transform.localPosition = new Vector3(0f, -0.09f, 0);
 
 
             playerObject.transform.GetChild(2).GetComponent<TextMesh>().text = AppController.PlayerName;
